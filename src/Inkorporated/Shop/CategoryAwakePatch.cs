@@ -1,0 +1,27 @@
+using HarmonyLib;
+using Il2CppScheduleOne.AvatarFramework;
+using Il2CppScheduleOne.AvatarFramework.Customization;
+using Il2CppScheduleOne.Core.Avatar;
+using Il2CppScheduleOne.DevUtilities;
+using Il2CppScheduleOne.UI.CharacterCustomization;
+using MelonLoader;
+using UnityEngine;
+using UnityEngine.UI;
+using Il2CppList = Il2CppSystem.Collections.Generic.List<Il2CppScheduleOne.AvatarFramework.AvatarSettings.LayerSetting>;
+using Il2CppAccessoryList = Il2CppSystem.Collections.Generic.List<Il2CppScheduleOne.AvatarFramework.AvatarSettings.AccessorySetting>;
+
+namespace Inkorporated.Shop;
+
+/// <summary>
+/// Lets <see cref="ShopInjector"/> add the catalogue to each character-creator category
+/// before that category wakes up.
+/// </summary>
+[HarmonyPatch(typeof(CharacterCustomizationCategory), nameof(CharacterCustomizationCategory.Awake))]
+internal static class CategoryAwakePatch
+{
+    /// <summary>
+    /// Runs before every category's Awake, so whatever TryInject adds is already in place when the
+    /// category sets itself up. The prefix returns void, so the original Awake still runs.
+    /// </summary>
+    private static void Prefix(CharacterCustomizationCategory __instance) => ShopInjector.TryInject(__instance);
+}
