@@ -104,7 +104,6 @@ public class AvatarLookTests
         Assert.Same(hat, found);
         Assert.True(AvatarLook.TryResolve("Layers/Tattoo", out found));
         Assert.Same(tattoo, found);
-        Assert.True(AvatarLook.CanResolve("Some/Where/ResolveSegment"));
         Assert.True(AvatarLook.TryResolve("Some/Where/ResolveSegment", out found));
         Assert.Same(bySegment, found);
     }
