@@ -26,14 +26,9 @@ public abstract class MelonMod
 [AttributeUsage(AttributeTargets.Assembly)]
 public sealed class MelonInfoAttribute : Attribute
 {
-    public MelonInfoAttribute(Type type, string name, string version, string author)
-    {
-        SystemType = type;
-        Name = name;
-    }
+    public MelonInfoAttribute(Type type, string name, string version, string author) => SystemType = type;
 
     public Type SystemType { get; }
-    public string Name { get; }
 }
 
 public static class MelonEnvironment
