@@ -15,7 +15,6 @@ namespace Inkorporated.Tests;
 /// <summary>The game's part for the tests: the avatar object library, its pieces and an avatar.</summary>
 internal static class Host
 {
-    public static readonly Color Skin = new(0.8f, 0.6f, 0.5f, 1f);
     public static readonly Color Red = new(1f, 0f, 0f, 1f);
     public static readonly Color Green = new(0f, 1f, 0f, 1f);
     public static readonly Color Blue = new(0f, 0f, 1f, 1f);
@@ -56,7 +55,6 @@ internal static class Host
     {
         AvatarSettings look = ScriptableObject.CreateInstance<AvatarSettings>();
         look.Height = height;
-        look.SkinColor = Skin;
         look.HairPath = Piece<HairAvatarObject>(prefix + "/Hair").Id;
         look.HairColor = Red;
         look.FaceLayerSettings = new() { new() { layerPath = Piece<AvatarObject>(prefix + "/Face", AvatarLayer.EType.Face).Id, layerTint = Green } };
