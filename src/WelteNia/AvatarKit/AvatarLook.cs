@@ -491,6 +491,7 @@ public static class AvatarLook
         if (all == null)
         {
             UnityEngine.Object.Destroy(cloneObj);
+            UnityEngine.Object.Destroy(layer);
             MelonLogger.Error($"[AvatarKit] custom layer '{id}': the avatar object library is not loaded yet.");
             return false;
         }
