@@ -16,7 +16,6 @@ using Il2CppLayerSetting = Il2CppScheduleOne.AvatarFramework.AvatarSettings.Laye
 using Il2CppAccessorySetting = Il2CppScheduleOne.AvatarFramework.AvatarSettings.AccessorySetting;
 using Il2CppList = Il2CppSystem.Collections.Generic.List<Il2CppScheduleOne.AvatarFramework.AvatarSettings.LayerSetting>;
 using Il2CppAccessoryList = Il2CppSystem.Collections.Generic.List<Il2CppScheduleOne.AvatarFramework.AvatarSettings.AccessorySetting>;
-using SystemStringComparer = System.StringComparer;
 
 namespace WelteNia.AvatarKit;
 
@@ -196,7 +195,7 @@ public static class AvatarLook
         // Computed once per process. A set left partial because the converter threw is cached all
         // the same and never retried.
         if (_converterIds != null) return _converterIds;
-        HashSet<string> ids = new(SystemStringComparer.OrdinalIgnoreCase);
+        HashSet<string> ids = new(StringComparer.OrdinalIgnoreCase);
         // This takes the union over genders 0 and 1, the only values Build hands the converter.
         for (int gender = 0; gender <= 1; gender++)
         {
@@ -319,7 +318,7 @@ public static class AvatarLook
         naked.Height = settings.Height > 0f ? settings.Height * HeightScale : HeightScale;
 
         // Ids the converter already wrote into the naked appearance are not added twice.
-        HashSet<string> seen = new(SystemStringComparer.OrdinalIgnoreCase);
+        HashSet<string> seen = new(StringComparer.OrdinalIgnoreCase);
         Il2CppReferenceArray<SerializedAvatarObject> naturals = naked.AvatarObjects;
         if (naturals != null)
         {
@@ -390,9 +389,9 @@ public static class AvatarLook
 
     // ---- pieces ----
 
-    private static readonly Dictionary<string, AvatarObject> _resolved = new(SystemStringComparer.OrdinalIgnoreCase);
-    private static readonly Dictionary<string, AvatarObject> _custom = new(SystemStringComparer.OrdinalIgnoreCase);
-    private static readonly HashSet<string> _warned = new(SystemStringComparer.OrdinalIgnoreCase);
+    private static readonly Dictionary<string, AvatarObject> _resolved = new(StringComparer.OrdinalIgnoreCase);
+    private static readonly Dictionary<string, AvatarObject> _custom = new(StringComparer.OrdinalIgnoreCase);
+    private static readonly HashSet<string> _warned = new(StringComparer.OrdinalIgnoreCase);
     private static GameObject _holder;
 
     /// <summary>
