@@ -3,7 +3,7 @@ using System.Linq;
 using Il2CppScheduleOne.Core.Avatar;
 using WelteNia.AvatarKit;
 using Xunit;
-using Il2CppList = Il2CppSystem.Collections.Generic.List<Il2CppScheduleOne.AvatarFramework.AvatarSettings.LayerSetting>;
+using Il2CppLayerList = Il2CppSystem.Collections.Generic.List<Il2CppScheduleOne.AvatarFramework.AvatarSettings.LayerSetting>;
 
 namespace Inkorporated.Tests;
 
@@ -11,9 +11,9 @@ public class AvatarLayerSlotsTests
 {
     private const string None = AvatarLayerSlots.EmptyFacePath;
 
-    private static Il2CppList Layers(params string[] paths)
+    private static Il2CppLayerList Layers(params string[] paths)
     {
-        Il2CppList list = new();
+        Il2CppLayerList list = new();
         foreach (string path in paths) list.Add(new() { layerPath = path, layerTint = Host.Red });
         return list;
     }
@@ -26,8 +26,8 @@ public class AvatarLayerSlotsTests
     {
         const string Smile = "Avatar/Layers/Face/Face_Smile", Frown = "Avatar/Layers/Face/Face_Frown";
         const string Beard = "Avatar/Layers/Face/FacialHair_Beard", Stubble = "Avatar/Layers/Face/FacialHair_Stubble";
-        Il2CppList mouthOnly = Layers("Eyes", None, "", Smile, Frown);
-        Il2CppList beardOnly = Layers(Beard, "Eyes", Stubble);
+        Il2CppLayerList mouthOnly = Layers("Eyes", None, "", Smile, Frown);
+        Il2CppLayerList beardOnly = Layers(Beard, "Eyes", Stubble);
 
         AvatarLayerSlots.OrderFaceLayers(mouthOnly);
         AvatarLayerSlots.OrderFaceLayers(beardOnly);
@@ -44,8 +44,8 @@ public class AvatarLayerSlotsTests
             Host.Piece<AvatarObject>(id);
         Dictionary<string, int> ranks = new() { ["Slots/A"] = 1, ["Slots/B"] = 5, ["Slots/C"] = 3, ["Slots/D"] = 4, ["Slots/E"] = 2, ["Slots/F"] = 6 };
         int Rank(string path) => ranks.TryGetValue(path, out int rank) ? rank : 0;
-        Il2CppList body = Layers("Slots/A", "Slots/Unknown", "Slots/B", "Slots/C");
-        Il2CppList face = Layers("Slots/A", None, "Slots/B", "Slots/C", "Slots/D", "Slots/E", "Slots/F", "Slots/Unknown");
+        Il2CppLayerList body = Layers("Slots/A", "Slots/Unknown", "Slots/B", "Slots/C");
+        Il2CppLayerList face = Layers("Slots/A", None, "Slots/B", "Slots/C", "Slots/D", "Slots/E", "Slots/F", "Slots/Unknown");
 
         var trimmedBody = AvatarLayerSlots.TrimToBudget(body, Rank, max: 2);
         var trimmedFace = AvatarLayerSlots.TrimFaceToBudget(face, Rank);
@@ -59,7 +59,7 @@ public class AvatarLayerSlotsTests
     [Fact]
     public void AddOnce_adds_a_path_only_once()
     {
-        Il2CppList list = Layers("Slots/Kept");
+        Il2CppLayerList list = Layers("Slots/Kept");
 
         Assert.True(AvatarLayerSlots.AddOnce(list, "Slots/New", Host.Blue));
         Assert.False(AvatarLayerSlots.AddOnce(list, "Slots/New", Host.Green));

@@ -14,7 +14,7 @@ using UnityEngine;
 using AvatarLayer = Il2CppScheduleOne.Core.Avatar.AvatarLayer;
 using Il2CppLayerSetting = Il2CppScheduleOne.AvatarFramework.AvatarSettings.LayerSetting;
 using Il2CppAccessorySetting = Il2CppScheduleOne.AvatarFramework.AvatarSettings.AccessorySetting;
-using Il2CppList = Il2CppSystem.Collections.Generic.List<Il2CppScheduleOne.AvatarFramework.AvatarSettings.LayerSetting>;
+using Il2CppLayerList = Il2CppSystem.Collections.Generic.List<Il2CppScheduleOne.AvatarFramework.AvatarSettings.LayerSetting>;
 using Il2CppAccessoryList = Il2CppSystem.Collections.Generic.List<Il2CppScheduleOne.AvatarFramework.AvatarSettings.AccessorySetting>;
 
 namespace WelteNia.AvatarKit;
@@ -174,8 +174,8 @@ public static class AvatarLook
         settings.EyebrowRestingAngle = naked.LeftEyebrowSettings.RestingAngle;
         // Filled from the captured pieces below.
         settings.HairPath = string.Empty;
-        settings.FaceLayerSettings = new Il2CppList();
-        settings.BodyLayerSettings = new Il2CppList();
+        settings.FaceLayerSettings = new Il2CppLayerList();
+        settings.BodyLayerSettings = new Il2CppLayerList();
         settings.AccessorySettings = new Il2CppAccessoryList();
         HashSet<string> auto = ConverterIds();
         // Naked pieces are read before worn ones, and each hair object overwrites HairPath. With
@@ -332,13 +332,13 @@ public static class AvatarLook
         // piece to claim an id keeps it, so an accessory whose object was already added as a layer
         // stays in the naked appearance.
         AddPiece(naked, worn, seen, settings.HairPath, settings.HairColor, forceWorn: false);
-        Il2CppList faces = settings.FaceLayerSettings;
+        Il2CppLayerList faces = settings.FaceLayerSettings;
         if (faces != null)
         {
             for (int i = 0; i < faces.Count; i++)
                 AddPiece(naked, worn, seen, faces[i].layerPath, faces[i].layerTint, forceWorn: false);
         }
-        Il2CppList bodies = settings.BodyLayerSettings;
+        Il2CppLayerList bodies = settings.BodyLayerSettings;
         if (bodies != null)
         {
             for (int i = 0; i < bodies.Count; i++)
