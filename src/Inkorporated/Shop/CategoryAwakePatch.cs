@@ -1,12 +1,5 @@
 using HarmonyLib;
-using Il2CppScheduleOne.AvatarFramework;
-using Il2CppScheduleOne.AvatarFramework.Customization;
-using Il2CppScheduleOne.Core.Avatar;
 using Il2CppScheduleOne.UI.CharacterCustomization;
-using MelonLoader;
-using UnityEngine;
-using Il2CppList = Il2CppSystem.Collections.Generic.List<Il2CppScheduleOne.AvatarFramework.AvatarSettings.LayerSetting>;
-using Il2CppAccessoryList = Il2CppSystem.Collections.Generic.List<Il2CppScheduleOne.AvatarFramework.AvatarSettings.AccessorySetting>;
 
 namespace Inkorporated.Shop;
 
