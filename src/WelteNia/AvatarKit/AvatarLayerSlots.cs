@@ -141,10 +141,7 @@ namespace WelteNia.AvatarKit
             for (int i = 0; i < list.Count; i++)
                 if (list[i].layerPath == path)
                     return false;
-            var setting = new Il2CppScheduleOne.AvatarFramework.AvatarSettings.LayerSetting();
-            setting.layerPath = path;
-            setting.layerTint = tint;
-            list.Add(setting);
+            list.Add(Setting(path, tint));
             return true;
         }
 

@@ -471,8 +471,7 @@ public static class AvatarLook
         clone._id = id;
         clone._name = string.IsNullOrEmpty(displayName) ? id : displayName;
         // The layer asset is cloned so the source's own texture stays untouched.
-        AvatarLayer srcLayer = layers[0];
-        AvatarLayer layer = UnityEngine.Object.Instantiate(srcLayer);
+        AvatarLayer layer = UnityEngine.Object.Instantiate(layers[0]);
         layer.name = id;
         // This keeps the cloned layer asset from being removed by an unused-asset unload.
         layer.hideFlags = HideFlags.DontUnloadUnusedAsset;
