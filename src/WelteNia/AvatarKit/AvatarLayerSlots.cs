@@ -62,7 +62,7 @@ namespace WelteNia.AvatarKit
             var trimmed = new List<Il2CppScheduleOne.AvatarFramework.AvatarSettings.LayerSetting>();
             if (list == null || rank == null || list.Count <= FixedFaceEntries + FreeFaceEntries) return trimmed;
             int count = CountRenderable(list, FixedFaceEntries);
-            for (int removed = count - FreeFaceEntries; removed > 0; removed--)
+            for (int toRemove = count - FreeFaceEntries; toRemove > 0; toRemove--)
             {
                 int remove = -1;
                 int best = int.MaxValue;
@@ -109,7 +109,7 @@ namespace WelteNia.AvatarKit
             var trimmed = new List<Il2CppScheduleOne.AvatarFramework.AvatarSettings.LayerSetting>();
             if (list == null || rank == null || list.Count <= max) return trimmed;
             int rendered = CountRenderable(list);
-            for (int removed = rendered - max; removed > 0; removed--)
+            for (int toRemove = rendered - max; toRemove > 0; toRemove--)
             {
                 int remove = -1;
                 int best = int.MaxValue;
