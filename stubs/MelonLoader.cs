@@ -1,7 +1,6 @@
 // Stand-in for MelonLoader, the loader that starts mods inside the game: its log writes to the
 // console, and the host (the example, the tests) does the loading that MelonLoader does.
 using System;
-using System.IO;
 
 namespace MelonLoader;
 
@@ -29,10 +28,4 @@ public sealed class MelonInfoAttribute : Attribute
     public MelonInfoAttribute(Type type, string name, string version, string author) => SystemType = type;
 
     public Type SystemType { get; }
-}
-
-public static class MelonEnvironment
-{
-    /// <summary>Where mods keep their own files: UserData under the current directory.</summary>
-    public static string UserDataDirectory => Path.Combine(Directory.GetCurrentDirectory(), "UserData");
 }

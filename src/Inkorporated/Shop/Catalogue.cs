@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using MelonLoader;
+using MelonLoader.Utils;
 using UnityEngine;
 
 namespace Inkorporated.Shop;
