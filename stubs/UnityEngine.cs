@@ -49,7 +49,7 @@ public class Object : Il2CppObjectBase
     }
 
     /// <summary>A copy of an asset.</summary>
-    public static T Instantiate<T>(T original) where T : Object => (T)((Object)original).MemberwiseClone();
+    public static T Instantiate<T>(T original) where T : Object => (T)original.MemberwiseClone();
 
     /// <summary>A copy of a GameObject under a parent: its components and children are copied too and point at the copy.</summary>
     public static GameObject Instantiate(GameObject original, Transform parent)
